@@ -214,11 +214,10 @@ namespace VELRATO
                     if (RxData[i ] == 0xfe && RxData[i + 1] == 0xef && i + 2 < RxSaveNumber && RxData[i + 2] >= 2 && i + 3 + RxData[i + 2] <= RxSaveNumber)
                     {
                         Crc16 crc16 = new Crc16();
-                        // The CRC is taken over the payload starting at offset 3 and compared with
-                        // the big-endian trailer at 3 + len - 2, both measured from the buffer
-                        // start rather than from i, so only a frame starting at offset 0 is
-                        // checked where it sits.
-                        if (Crc16.CRC_16(RxData, RxData[i+2] - 2, 3) == (((RxData[3 + RxData[i + 2] - 2]) << 8) | RxData[3 + RxData[i + 2] - 1]))
+                        // The CRC is taken over the payload starting at i + 3 and compared with
+                        // the big-endian trailer at i + 3 + len - 2, both measured from the
+                        // frame's start.
+                        if (Crc16.CRC_16(RxData, RxData[i+2] - 2, i + 3) == (((RxData[i + 3 + RxData[i + 2] - 2]) << 8) | RxData[i + 3 + RxData[i + 2] - 1]))
                         {
                             // Any handshake reply marks the link alive; Serial_Connect sees
                             // HandShake_Flag 2 on its next tick and restarts the retry count.
