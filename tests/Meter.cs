@@ -18,7 +18,6 @@ namespace WELRABEX.Tests
         /// </summary>
         public static void Reset(Byte language)
         {
-            FromShow.m_FromShow = Window;
             Serial.Language = language;
             Serial.Connect_Flag = Serial.HandShake_Flag = Serial.WS_NumFlag = Serial.Upload_Flag = 0;
             Serial.readindex = 1;
