@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 
 namespace VELRATO
@@ -68,7 +69,17 @@ namespace VELRATO
         private void Save_Click(object sender, EventArgs e)
         {
             if (saveFileDialog.ShowDialog() == DialogResult.OK)
-                new Sheet().Save_SheetData(saveFileDialog.FileName);
+            {
+                // A file that can't be written is reported, not left to close the window.
+                try
+                {
+                    new Sheet().Save_SheetData(saveFileDialog.FileName);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    MessageBox.Show(ex.Message, Serial.Language == 1 ? "提示" : "Hint");
+                }
+            }
         }
     }
 }

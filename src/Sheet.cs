@@ -179,18 +179,14 @@ namespace VELRATO
                 cell.CellStyle = cellStyle;
                 cell.CellStyle = cellStyle;
             }
-            try
+            // Opening with FileMode.Open keeps any existing bytes past the new length; a write
+            // error reaches the caller, so a failed save is not reported as done.
+            using (FileStream outputStream = new FileStream(excelPath, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
             {
-                // Opening with FileMode.Open keeps any existing bytes past the new length; write
-                // errors are swallowed, so a failed save still reports success.
-                FileStream outputStream = new FileStream(excelPath, FileMode.Open, FileAccess.Write, FileShare.ReadWrite);
                 outputStream.Flush();
                 workBook.Write(outputStream);
                 workBook = null;
                 outputStream.Close();
-            }
-            catch
-            {
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NPOI.HSSF.UserModel;
@@ -56,6 +57,20 @@ namespace WELRABEX.Tests
             Assert.Equal("电阻", sheet.SheetName);
             Assert.Equal(new[] { "序号", "电阻值", "换算电阻", "测试模式", "测试电流", "测试材料", "测试温度" }, Row(sheet, 1));
             Assert.Equal(Meter.Row(1), Row(sheet, 3));
+        }
+
+        [Fact]
+        public void ARowThatCantBeWrittenFailsTheSave()
+        {
+            string path = Path.GetTempFileName();
+            HSSFWorkbook workBook = new HSSFWorkbook();
+            new Sheet().createSheet(workBook, "Resistance");
+            using (FileStream file = File.Create(path))
+                workBook.Write(file);
+            // A file held open elsewhere without write sharing, as by a spreadsheet program.
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Throws<IOException>(() => new Sheet().addExcelData(path, 1, 0, new Dictionary<int, string> { { 0, "1" } }));
+            File.Delete(path);
         }
     }
 }
