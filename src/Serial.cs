@@ -213,7 +213,6 @@ namespace VELRATO
                     // actually received.
                     if (RxData[i ] == 0xfe && RxData[i + 1] == 0xef && i + 2 < RxSaveNumber && RxData[i + 2] >= 2 && i + 3 + RxData[i + 2] <= RxSaveNumber)
                     {
-                        Crc16 crc16 = new Crc16();
                         // The CRC is taken over the payload starting at i + 3 and compared with
                         // the big-endian trailer at i + 3 + len - 2, both measured from the
                         // frame's start.
@@ -468,7 +467,7 @@ namespace VELRATO
                         HandShake_Flag = 1;
                         FromShow.m_FromShow.SerialBox.Text = PortList[Connect_num].ToString();
                         FromShow.m_FromShow.serialPort.PortName = FromShow.m_FromShow.SerialBox.Text;
-                        FromShow.m_FromShow.serialPort.BaudRate = Convert.ToInt32("115200");
+                        FromShow.m_FromShow.serialPort.BaudRate = 115200;
                         FromShow.m_FromShow.serialPort.Open();
                         if (Language == 1)
                             FromShow.m_FromShow.serial_state.Text = "正在连接。。。";

@@ -21,7 +21,7 @@ namespace VELRATO
         public ISheet createSheet(HSSFWorkbook workBook, string sheetName)
         {
             ISheet sheet = workBook.CreateSheet(sheetName);
-            IRow headerRow = sheet.CreateRow(0);
+            sheet.CreateRow(0);
             return sheet;
         }
         /// <summary>
@@ -30,8 +30,6 @@ namespace VELRATO
         /// </summary>
         public void Save_Data( IDictionary<int, string> opendata, string path)
         {
-            String wordstr="";
-            
             for (int i = 0; i < Serial.readindex - 1; i++)
             {
                 opendata.Add(0, (i + 1).ToString());
@@ -177,7 +175,6 @@ namespace VELRATO
                 cellStyle.VerticalAlignment = VerticalAlignment.Center;
                 cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
                 cell.CellStyle = cellStyle;
-                cell.CellStyle = cellStyle;
             }
             // Opening with FileMode.Open keeps any existing bytes past the new length; a write
             // error reaches the caller, so a failed save is not reported as done.
@@ -185,7 +182,6 @@ namespace VELRATO
             {
                 outputStream.Flush();
                 workBook.Write(outputStream);
-                workBook = null;
                 outputStream.Close();
             }
         }
