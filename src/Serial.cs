@@ -46,7 +46,7 @@ namespace VELRATO
         /// record and reset to 1 when the download ends.
         /// </summary>
         public static Byte[] CMD_Upload = { 0x81, 0x00, 0x01 };
-        public static string[] Show_Uint = { "uΩ", "mΩ", "Ω", "KΩ" };
+        public static string[] Show_Unit = { "uΩ", "mΩ", "Ω", "KΩ" };
         public static string[] Show_Gear = { "自动", "20A", "10A", "5A","1A", "0.1A", "10mA", "1mA" };
         public static string[] Show_Gear1 = { "AUTO", "20A", "10A", "5A", "1A", "0.1A", "10mA", "1mA" };
         /// <summary>
@@ -250,7 +250,7 @@ namespace VELRATO
                                         && readindex >= 1 && readindex <= readdata.GetLength(0)
                                         && RxData[i + 11] < Show_Material.Length && RxData[i + 11] < Show_Material1.Length
                                         && RxData[i + 12] < Point.Length && RxData[i + 12] < Pointstr.Length && RxData[i + 12] < max.Length
-                                        && RxData[i + 13] < Show_Uint.Length)
+                                        && RxData[i + 13] < Show_Unit.Length)
                                     {
                                         readdata[readindex - 1, 0] = (RxData[i + 7] << 8);
                                         readdata[readindex - 1, 0] += RxData[i + 8] ;
@@ -277,20 +277,20 @@ namespace VELRATO
                                         }
                                         else if (readdata[readindex - 1, 5] == 2)
                                         {
-                                            FromShow.m_FromShow.dataGridView.Rows[n].Cells[1].Value = "<" + ((float)readdata[readindex - 1, 0] / Math.Pow(10, Point[readdata[readindex - 1, 3]])).ToString(Pointstr[readdata[readindex - 1, 3]]) + Show_Uint[readdata[readindex - 1, 4]];
+                                            FromShow.m_FromShow.dataGridView.Rows[n].Cells[1].Value = "<" + ((float)readdata[readindex - 1, 0] / Math.Pow(10, Point[readdata[readindex - 1, 3]])).ToString(Pointstr[readdata[readindex - 1, 3]]) + Show_Unit[readdata[readindex - 1, 4]];
                                             // A temperature word of 20000 marks no valid
                                             // temperature, so no converted value is shown.
                                             if (readdata[readindex - 1, 1] != 20000)
-                                                FromShow.m_FromShow.dataGridView.Rows[n].Cells[2].Value = ((float)min[0] / Math.Pow(10, Point[readdata[readindex - 1, 3]])).ToString(Pointstr[readdata[readindex - 1, 3]]) + Show_Uint[readdata[readindex - 1, 4]];
+                                                FromShow.m_FromShow.dataGridView.Rows[n].Cells[2].Value = ((float)min[0] / Math.Pow(10, Point[readdata[readindex - 1, 3]])).ToString(Pointstr[readdata[readindex - 1, 3]]) + Show_Unit[readdata[readindex - 1, 4]];
                                             else
                                                 FromShow.m_FromShow.dataGridView.Rows[n].Cells[2].Value = "OL";
                                         }
                                         else
                                         {
 
-                                            FromShow.m_FromShow.dataGridView.Rows[n].Cells[1].Value = ((float)readdata[readindex - 1, 0] / Math.Pow(10, Point[readdata[readindex - 1, 3]])).ToString(Pointstr[readdata[readindex - 1, 3]]) + Show_Uint[readdata[readindex - 1, 4]];
+                                            FromShow.m_FromShow.dataGridView.Rows[n].Cells[1].Value = ((float)readdata[readindex - 1, 0] / Math.Pow(10, Point[readdata[readindex - 1, 3]])).ToString(Pointstr[readdata[readindex - 1, 3]]) + Show_Unit[readdata[readindex - 1, 4]];
                                             if (readdata[readindex - 1, 1] != 20000)
-                                                FromShow.m_FromShow.dataGridView.Rows[n].Cells[2].Value = ((float)readdata[readindex - 1, 7] / Math.Pow(10, Point[readdata[readindex - 1, 3]])).ToString(Pointstr[readdata[readindex - 1, 3]]) + Show_Uint[readdata[readindex - 1, 4]];
+                                                FromShow.m_FromShow.dataGridView.Rows[n].Cells[2].Value = ((float)readdata[readindex - 1, 7] / Math.Pow(10, Point[readdata[readindex - 1, 3]])).ToString(Pointstr[readdata[readindex - 1, 3]]) + Show_Unit[readdata[readindex - 1, 4]];
                                             else
                                                 FromShow.m_FromShow.dataGridView.Rows[n].Cells[2].Value = "OL";
                                         }

@@ -40,17 +40,17 @@ namespace VELRATO
                 }
                 else if (Serial.readdata[i, 5] == 2)
                 {
-                    opendata.Add(1, "<" + ((float)Serial.readdata[i, 0] / Math.Pow(10, Serial.Point[Serial.readdata[i, 3]])).ToString(Serial.Pointstr[Serial.readdata[i, 3]]) + Serial.Show_Uint[Serial.readdata[i, 4]]);
+                    opendata.Add(1, "<" + ((float)Serial.readdata[i, 0] / Math.Pow(10, Serial.Point[Serial.readdata[i, 3]])).ToString(Serial.Pointstr[Serial.readdata[i, 3]]) + Serial.Show_Unit[Serial.readdata[i, 4]]);
                     if (Serial.readdata[i, 1] != 20000)
-                        opendata.Add(2, ((float)Serial.min[0] / Math.Pow(10, Serial.Point[Serial.readdata[i, 3]])).ToString(Serial.Pointstr[Serial.readdata[i, 3]]) + Serial.Show_Uint[Serial.readdata[i, 4]]);
+                        opendata.Add(2, ((float)Serial.min[0] / Math.Pow(10, Serial.Point[Serial.readdata[i, 3]])).ToString(Serial.Pointstr[Serial.readdata[i, 3]]) + Serial.Show_Unit[Serial.readdata[i, 4]]);
                     else
                         opendata.Add(2,"OL");
                     }
                 else
                 {
-                    opendata.Add(1, ((float)Serial.readdata[i, 0] / Math.Pow(10, Serial.Point[Serial.readdata[i, 3]])).ToString(Serial.Pointstr[Serial.readdata[i, 3]]) + Serial.Show_Uint[Serial.readdata[i, 4]]);
+                    opendata.Add(1, ((float)Serial.readdata[i, 0] / Math.Pow(10, Serial.Point[Serial.readdata[i, 3]])).ToString(Serial.Pointstr[Serial.readdata[i, 3]]) + Serial.Show_Unit[Serial.readdata[i, 4]]);
                     if (Serial.readdata[i, 1] != 20000)
-                        opendata.Add(2, ((float)Serial.readdata[i, 7] / Math.Pow(10, Serial.Point[Serial.readdata[i, 3]])).ToString(Serial.Pointstr[Serial.readdata[i, 3]]) + Serial.Show_Uint[Serial.readdata[i, 4]]);
+                        opendata.Add(2, ((float)Serial.readdata[i, 7] / Math.Pow(10, Serial.Point[Serial.readdata[i, 3]])).ToString(Serial.Pointstr[Serial.readdata[i, 3]]) + Serial.Show_Unit[Serial.readdata[i, 4]]);
                     else
                         opendata.Add(2, "OL");
                 }
