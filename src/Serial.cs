@@ -378,7 +378,7 @@ namespace VELRATO
                 // the batch.
                 RxSaveNumber = 0;
                 Serial_Flag = 0;
-                Array.Clear(RxData, 0, 256);
+                Array.Clear(RxData, 0, RxData.Length);
             }
         }
         /// <summary>
